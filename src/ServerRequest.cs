@@ -129,10 +129,11 @@ namespace VelraVio
                 // deserialization throws.
                 return JsonObject(200, responseData);
             }
-            catch (WebException we)
+            catch (WebException we) when (we.Response != null)
             {
                 // An HTTP error reply becomes a JsonResult with that status code and a null
-                // jsonObject.
+                // jsonObject. A server that can't be reached gives no reply, and its WebException
+                // goes on to the caller.
                 return JsonObject((Int32)((HttpWebResponse)we.Response).StatusCode, null);
             }
         }
