@@ -43,29 +43,45 @@ namespace VelraVio
 
             if (NativeMethods.OpenPrinter(printer_path.Normalize(), out phPrinter, IntPtr.Zero))
             {
-                if (NativeMethods.StartDocPrinter(phPrinter, 1, di))
+                try
                 {
-                    int bytesIgnored;
-                    var bytesToSend = document;
-                    // WritePrinter takes an unmanaged buffer, so the document is copied into one
-                    // and freed after the page ends.
-                    IntPtr pUnmanagedBytes = Marshal.AllocCoTaskMem(bytesToSend.Length);
-                    Marshal.Copy(bytesToSend, 0, pUnmanagedBytes, bytesToSend.Length);
-                    if (NativeMethods.StartPagePrinter(phPrinter))
+                    if (NativeMethods.StartDocPrinter(phPrinter, 1, di))
                     {
-                        NativeMethods.WritePrinter(phPrinter, pUnmanagedBytes, bytesToSend.Length, out bytesIgnored);
-                        NativeMethods.EndPagePrinter(phPrinter);
+                        int bytesIgnored;
+                        var bytesToSend = document;
+                        // WritePrinter takes an unmanaged buffer, so the document is copied into one
+                        // and freed after the page ends, or after the printer refuses the page.
+                        IntPtr pUnmanagedBytes = Marshal.AllocCoTaskMem(bytesToSend.Length);
+                        try
+                        {
+                            Marshal.Copy(bytesToSend, 0, pUnmanagedBytes, bytesToSend.Length);
+                            if (NativeMethods.StartPagePrinter(phPrinter))
+                            {
+                                NativeMethods.WritePrinter(phPrinter, pUnmanagedBytes, bytesToSend.Length, out bytesIgnored);
+                                NativeMethods.EndPagePrinter(phPrinter);
+                            }
+                            else
+                            {
+                                // Win32Exception with no arguments takes the last Win32 error code.
+                                throw new Win32Exception();
+                            }
+                        }
+                        finally
+                        {
+                            Marshal.FreeCoTaskMem(pUnmanagedBytes);
+                            NativeMethods.EndDocPrinter(phPrinter);
+                        }
                     }
                     else
                     {
-                        // Win32Exception with no arguments takes the last Win32 error code.
                         throw new Win32Exception();
                     }
-                    Marshal.FreeCoTaskMem(pUnmanagedBytes);
-                    NativeMethods.EndDocPrinter(phPrinter);
                 }
-                // The handle is also closed when StartDocPrinter fails.
-                NativeMethods.ClosePrinter(phPrinter);
+                finally
+                {
+                    // The handle is closed whether the receipt printed or not.
+                    NativeMethods.ClosePrinter(phPrinter);
+                }
             }
             else
             {

@@ -110,9 +110,11 @@ namespace VelraVio
 
                 if (method != METHOD.GET && postData != null)
                 {
-                    var requestWriter = new StreamWriter(request.GetRequestStream());
-                    requestWriter.Write(post_data);
-                    requestWriter.Close();
+                    using (var requestWriter = new StreamWriter(request.GetRequestStream()))
+                    {
+                        requestWriter.Write(post_data);
+                        requestWriter.Close();
+                    }
                 }
 
                 String responseData = "";

@@ -75,12 +75,16 @@ namespace VelraVio.Tests
         }
 
         [Fact]
-        public void PrinterThatCannotBeOpenedThrowsTheSpoolerError()
+        public void PrinterThatCannotBeOpenedOrStartTheDocumentThrowsTheSpoolerError()
         {
             Config._printer_name = "";
 
             var error = Assert.Throws<Win32Exception>(() => PrintMonitor.PrintOrder(Sample.Order()));
             Assert.Equal(1801, error.NativeErrorCode);
+
+            Config._printer_name = "RECIBO";
+            Environment.SetEnvironmentVariable("PRINTER_SPOOL_DIR", Path.Combine(spool, "missing"));
+            Assert.Throws<Win32Exception>(() => PrintMonitor.PrintOrder(Sample.Order()));
         }
     }
 }
