@@ -8,7 +8,7 @@ namespace VelraVio
     /// </summary>
     static class PosExt
     {
-        private const char ESC = (char)0x1B;
+        public const char ESC = (char)0x1B;
 
         public static void LeftAlign(BinaryWriter bw)
         {

@@ -12,8 +12,8 @@ namespace VelraVio
     /// </summary>
     class PrintMonitor
     {
-        static int pad1 = 4; // 4
-        static int pad3 = 8; // 8
+        static int pad1 = 4;
+        static int pad3 = 8;
         /// <summary>
         /// Quantity column (pad1), item column (pad2) and price column (pad3) add up to the full
         /// width. With 40 columns the item column gets 40 - 4 - 8 = 28. pad2 is computed once, when
@@ -48,16 +48,15 @@ namespace VelraVio
                     if (NativeMethods.StartDocPrinter(phPrinter, 1, di))
                     {
                         int bytesIgnored;
-                        var bytesToSend = document;
                         // WritePrinter takes an unmanaged buffer, so the document is copied into one
                         // and freed after the page ends, or after the printer refuses the page.
-                        IntPtr pUnmanagedBytes = Marshal.AllocCoTaskMem(bytesToSend.Length);
+                        IntPtr pUnmanagedBytes = Marshal.AllocCoTaskMem(document.Length);
                         try
                         {
-                            Marshal.Copy(bytesToSend, 0, pUnmanagedBytes, bytesToSend.Length);
+                            Marshal.Copy(document, 0, pUnmanagedBytes, document.Length);
                             if (NativeMethods.StartPagePrinter(phPrinter))
                             {
-                                NativeMethods.WritePrinter(phPrinter, pUnmanagedBytes, bytesToSend.Length, out bytesIgnored);
+                                NativeMethods.WritePrinter(phPrinter, pUnmanagedBytes, document.Length, out bytesIgnored);
                                 NativeMethods.EndPagePrinter(phPrinter);
                             }
                             else
@@ -97,8 +96,8 @@ namespace VelraVio
                 // ESC @ resets the printer so formatting left over from an earlier job does not
                 // carry into this receipt. Write(char) uses the writer's UTF-8 encoding, which is
                 // one byte for values below 0x80.
-                bw.Write((char)0x1B);
-                bw.Write((char)'@');
+                bw.Write(PosExt.ESC);
+                bw.Write('@');
 
                 // Model "2" gets the Daruma layout. Any other value gets the generic one.
                 if (Config._printer_model=="2")
@@ -217,13 +216,12 @@ namespace VelraVio
 
         /// <summary>
         /// Prints text with the price on the same first line. Continuation lines get the
-        /// prefix_space indent and no price. product_price arrives already formatted; N2 has no
-        /// effect on a string, so it is only padded here, to pad3, or pad3 + 4 when complement.
+        /// prefix_space indent and no price. product_price arrives already formatted and is only
+        /// padded here, to pad3, or pad3 + 4 when complement.
         /// With col 48, an 8-character price and a 4-space indent: size1 = 48 - 8 - 6 + 2 = 36.
         /// </summary>
         private static void AddProductTextWithPrice(BinaryWriter bw, string prefix_space, string text, string product_price="", bool font_bold=false, bool complement=false)
         {
-            var obs_plus="";
             var prefix_space_aux = prefix_space.Length;
             
             if (prefix_space_aux > 0)
@@ -231,7 +229,7 @@ namespace VelraVio
                 prefix_space_aux = prefix_space_aux + 2;
             }
             
-            var size1 = col -product_price.Length - prefix_space_aux - obs_plus.Length + 2;
+            var size1 = col -product_price.Length - prefix_space_aux + 2;
             var size2 = size1;
             
             if (text.Trim().Length == 0)
@@ -241,14 +239,14 @@ namespace VelraVio
 
             if (text.Trim().Length <= size1)
             {
-                PosExt.NormalFont(bw,$"{obs_plus}{text}".PadRight(size1),false, font_bold);
+                PosExt.NormalFont(bw,text.PadRight(size1),false, font_bold);
                 
                 if (product_price.Length>0)
                 {
                     if(!complement)
-                        PosExt.NormalFont(bw,string.Format("{0:N2}",product_price).PadLeft(pad3),true, font_bold);
+                        PosExt.NormalFont(bw,product_price.PadLeft(pad3),true, font_bold);
                     else
-                        PosExt.NormalFont(bw,string.Format("{0:N2}",product_price).PadLeft(pad3+4),true, font_bold);
+                        PosExt.NormalFont(bw,product_price.PadLeft(pad3+4),true, font_bold);
                 }
             }
             else
@@ -261,14 +259,14 @@ namespace VelraVio
                 {
                     if (i == 0)
                     {
-                        PosExt.NormalFont(bw, $"{obs_plus}{line}".PadRight(size1),false, font_bold);
+                        PosExt.NormalFont(bw, line.PadRight(size1),false, font_bold);
                         
                         if (product_price.Length>0)
                         {
                             if(!complement)
-                                PosExt.NormalFont(bw,string.Format("{0:N2}",product_price).PadLeft(pad3), true, font_bold);
+                                PosExt.NormalFont(bw,product_price.PadLeft(pad3), true, font_bold);
                             else
-                                PosExt.NormalFont(bw,string.Format("{0:N2}",product_price).PadLeft(pad3+4), true, font_bold);
+                                PosExt.NormalFont(bw,product_price.PadLeft(pad3+4), true, font_bold);
                         }
                     }
                     else
@@ -321,8 +319,7 @@ namespace VelraVio
                 PosExt.NormalFont(bw,$"IFood: {order.IFoodCentralPhone}".PadRight(30));
             }
             PosExt.FeedLines(bw, 1);
-            var Address = order.Address;
-            AddLongText(bw,"End: ", Address);
+            AddLongText(bw,"End: ", order.Address);
 
             if (order.Complement.Length > 0)
             {
@@ -442,7 +439,7 @@ namespace VelraVio
             PosExt.FeedLines(bw, 1);
             PosExt.NormalFont(bw, $"Pedido: {order.OrderNumber}".PadRight(30));
             PosExt.NormalFont(bw, $"Data: {order.Date}".PadRight(30));
-            PosExt.NormalFont(bw,$"{"Cliente: "}{order.CustomerName}");
+            PosExt.NormalFont(bw,$"Cliente: {order.CustomerName}");
          
             if (order.CustomerDoc.Length>0)
             {
@@ -466,23 +463,22 @@ namespace VelraVio
             
             PosExt.FeedLines(bw, 1);
             
-            var address = order.Address;
-            PosExt.NormalFont(bw,$"{"End: "}{address}");
+            PosExt.NormalFont(bw,$"End: {order.Address}");
 
             if (order.Complement.Length > 0)
             {
-                PosExt.NormalFont(bw,$"{"Compl: "}{order.Complement}");
+                PosExt.NormalFont(bw,$"Compl: {order.Complement}");
             }
             
-            PosExt.NormalFont(bw,$"{"Bairro: "}{order.Neighborhood}");
+            PosExt.NormalFont(bw,$"Bairro: {order.Neighborhood}");
 
             if (order.Reference.Length > 0)
             {
-                PosExt.NormalFont(bw,$"{"Ref: "}{order.Reference}");
+                PosExt.NormalFont(bw,$"Ref: {order.Reference}");
             }
             
             var cityState = order.City+"-"+order.State;
-            PosExt.NormalFont(bw,$"{"Cidade: "}{cityState}");
+            PosExt.NormalFont(bw,$"Cidade: {cityState}");
             
             PosExt.NormalFont(bw, $"CEP: {order.Zipcode}".PadRight(30));
             PosExt.FeedLines(bw, 1);
@@ -509,7 +505,7 @@ namespace VelraVio
                 if (p.Obs.Trim().Length > 0)
                 {
                     // Obs is printed only when it is not blank.
-                    PosExt.NormalFont(bw,$"{"    Obs: "}{p.Obs}");
+                    PosExt.NormalFont(bw,$"    Obs: {p.Obs}");
                 }
                 
                 foreach (var o in p.Options)
