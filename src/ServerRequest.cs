@@ -44,7 +44,7 @@ namespace VelraVio
                 new KeyValuePair<String, Object>("printer_name", printer_name)
             };
 
-            return PostRequest(METHOD.POST, postData);
+            return SendRequest(METHOD.POST, postData);
         }
 
         public static JsonResult GetPrintQueue()
@@ -52,7 +52,7 @@ namespace VelraVio
             
             ApiMethod = _serverURL + ApiVersion + "printQueue";
 
-            return PostRequest(METHOD.GET);
+            return SendRequest(METHOD.GET);
         }
         
         /// <summary>
@@ -60,7 +60,7 @@ namespace VelraVio
         /// ["1","2"]) gives "ids[]=1&amp;ids[]=2". A value of any other non-string type fails the
         /// string cast, and a null value throws at GetType. GET sends no body.
         /// </summary>
-        private static JsonResult PostRequest(METHOD method, List<KeyValuePair<String, Object>> postData = null)
+        private static JsonResult SendRequest(METHOD method, List<KeyValuePair<String, Object>> postData = null)
         {
             try
             {
